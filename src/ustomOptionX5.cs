@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino;
+using Rhino.Input;
+using Rhino.Input.Custom;
+using Rhino.Geometry;
+using Grasshopper.Kernel.Data;
+using System.Linq;
+using System.Drawing;
+
+namespace BlocknRoll
+{
+    /// <summary>
+    /// Shows one command-line prompt carrying up to six option lists, and outputs the index picked
+    /// in each list.
+    /// </summary>
+    public class ustomOptionX5 : GH_Component
+    {
+        public ustomOptionX5() : base("CustomOptionX5", "CustomOp", "Allows user to select options from lists", "BlocknRoll", "Util") { }
+
+        protected override void RegisterInputParams(GH_InputParamManager pManager)
+        {
+            pManager.AddTextParameter("List 1", "L1", "First list of options", GH_ParamAccess.list);
+            pManager.AddTextParameter("Name 1", "N1", "Name of the first list", GH_ParamAccess.item);
+
+            pManager.AddTextParameter("List 2", "L2", "Second list of options", GH_ParamAccess.list);
+            // Only List 1, Name 1 and OnOff are required. Inputs 2 to 11 may be left unconnected.
+            pManager[2].Optional = true;
+            pManager.AddTextParameter("Name 2", "N2", "Name of the second list", GH_ParamAccess.item);
+            pManager[3].Optional = true;
+
+            pManager.AddTextParameter("List 3", "L3", "Third list of options", GH_ParamAccess.list);
+            pManager[4].Optional = true;
+            pManager.AddTextParameter("Name 3", "N3", "Name of the third list", GH_ParamAccess.item);
+            pManager[5].Optional = true;
+
+            pManager.AddTextParameter("List 4", "L4", "Third list of options", GH_ParamAccess.list);
+            pManager[6].Optional = true;
+            pManager.AddTextParameter("Name 4", "N4", "Name of the third list", GH_ParamAccess.item);
+            pManager[7].Optional = true;
+
+            pManager.AddTextParameter("List 5", "L5", "Third list of options", GH_ParamAccess.list);
+            pManager[8].Optional = true;
+            pManager.AddTextParameter("Name 5", "N5", "Name of the third list", GH_ParamAccess.item);
+            pManager[9].Optional = true;
+
+            pManager.AddTextParameter("List 6", "L6", "Third list of options", GH_ParamAccess.list);
+            pManager[10].Optional = true;
+            pManager.AddTextParameter("Name 6", "N6", "Name of the third list", GH_ParamAccess.item);
+            pManager[11].Optional = true;
+
+            pManager.AddBooleanParameter("OnOff", "O", "Enable or disable the option selection", GH_ParamAccess.item);
+        }
+
+        protected override void RegisterOutputParams(GH_OutputParamManager pManager)
+        {
+            pManager.AddIntegerParameter("Index 1", "I1", "Index of the selected option from List 1", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("Index 2", "I2", "Index of the selected option from List 2", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("Index 3", "I3", "Index of the selected option from List 3", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("Index 4", "I4", "Index of the selected option from List 4", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("Index 5", "I5", "Index of the selected option from List 5", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("Index 6", "I6", "Index of the selected option from List 6", GH_ParamAccess.item);
+            pManager.AddBooleanParameter("Cancelled", "C", "True if the operation was cancelled", GH_ParamAccess.item);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            // Retrieve inputs
+            List<string> stringList1 = new List<string>();
+            string name1 = "";
+
+            List<string> stringList2 = new List<string>();
+            string name2 = "";
+
+            List<string> stringList3 = new List<string>();
+            string name3 = "";
+
+            List<string> stringList4 = new List<string>();
+            string name4 = "";
+
+            List<string> stringList5 = new List<string>();
+            string name5 = "";
+
+            List<string> stringList6 = new List<string>();
+            string name6 = "";
+
+            bool toggle = false;
+
+            // If a required input is missing, the method returns with no outputs set.
+            if (!DA.GetDataList(0, stringList1)) return;
+            if (!DA.GetData(1, ref name1)) return;
+            if (!DA.GetData(12, ref toggle)) return;
+
+            // Results of the optional reads are ignored. An unconnected list stays empty and is
+            // left off the prompt below.
+            DA.GetDataList(2, stringList2);
+            DA.GetData(3, ref name2);
+            DA.GetDataList(4, stringList3);
+            DA.GetData(5, ref name3);
+            DA.GetDataList(6, stringList4);
+            DA.GetData(7, ref name4);
+            DA.GetDataList(8, stringList5);
+            DA.GetData(9, ref name5);
+            DA.GetDataList(10, stringList6);
+            DA.GetData(11, ref name6);
+
+            // If toggle is off, skip and return early
+            if (!toggle)
+            {
+                // With the toggle off, only Cancelled is set and the index outputs stay empty.
+                DA.SetData(6, true); // Cancelled
+                return;
+            }
+
+            // Default indices
+            int choseNumber0Index = 0;
+            int choseNumber1Index = 0;
+            int choseNumber2Index = 0;
+            int choseNumber3Index = 0;
+            int choseNumber4Index = 0;
+            int choseNumber5Index = 0;
+            bool cancelled = false;
+
+            // GetOption loop
+            GetOption getOpt = new GetOption();
+            getOpt.SetCommandPrompt("Please select options");
+
+            // Add each non-empty list as a separate option
+            if (stringList1.Count > 0)
+                getOpt.AddOptionList(name1, stringList1.ToArray(), 0);
+
+            if (stringList2.Count > 0)
+                getOpt.AddOptionList(name2, stringList2.ToArray(), 0);
+
+            if (stringList3.Count > 0)
+                getOpt.AddOptionList(name3, stringList3.ToArray(), 0);
+
+            if (stringList4.Count > 0)
+                getOpt.AddOptionList(name4, stringList4.ToArray(), 0);
+
+            if (stringList5.Count > 0)
+                getOpt.AddOptionList(name5, stringList5.ToArray(), 0);
+
+            if (stringList6.Count > 0)
+                getOpt.AddOptionList(name6, stringList6.ToArray(), 0);
+
+            // Each option click returns Option and the prompt is shown again, so several lists can
+            // be changed in one session. Any other result ends the loop.
+            while (true)
+            {
+                // Get blocks the solution until the user picks an option, confirms, or cancels.
+                var res = getOpt.Get();
+                if (res == GetResult.Cancel)
+                    cancelled = true;
+                if (res != GetResult.Option)
+                    break;
+
+                // CurrentListOptionIndex is the zero-based position within that option's list.
+                CommandLineOption clo = getOpt.Option();
+                if (clo != null)
+                {
+                    if (clo.Index == 1)
+                        choseNumber0Index = clo.CurrentListOptionIndex;
+                    if (clo.Index == 2)
+                        choseNumber1Index = clo.CurrentListOptionIndex;
+                    if (clo.Index == 3)
+                        choseNumber2Index = clo.CurrentListOptionIndex;
+                    if (clo.Index == 4)
+                        choseNumber3Index = clo.CurrentListOptionIndex;
+                    if (clo.Index == 5)
+                        choseNumber4Index = clo.CurrentListOptionIndex;
+                    if (clo.Index == 6)
+                        choseNumber5Index = clo.CurrentListOptionIndex;
+                }
+            }
+
+
+
+            // Set outputs
+            DA.SetData(0, choseNumber0Index);
+            DA.SetData(1, choseNumber1Index);
+            DA.SetData(2, choseNumber2Index);
+            DA.SetData(3, choseNumber3Index);
+            DA.SetData(4, choseNumber4Index);
+            DA.SetData(5, choseNumber5Index);
+            DA.SetData(6, cancelled);
+        }
+
+        protected override System.Drawing.Bitmap Icon => null;
+        public override Guid ComponentGuid => new Guid("CC7B03E5-1E98-46D2-9CF2-D965E6262125");
+    }
+}
