@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using Grasshopper.Kernel;
 using Rhino;
-using Rhino.Render;
-using Rhino.FileIO;
 using Rhino.DocObjects;
 
 namespace BlocknRoll

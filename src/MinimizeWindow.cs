@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Special;
 using Rhino;
 using Rhino.Geometry;
 

@@ -55,9 +55,6 @@ namespace BlocknRoll
 
             try
             {
-                // Set EPPlus license context
-                ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.Commercial;
-
                 // Create new Excel package from template or blank workbook
                 FileInfo fileInfo = new FileInfo(filePath);
 
