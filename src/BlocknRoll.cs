@@ -476,7 +476,7 @@ namespace BlocknRoll
             // The second argument is quiet = false, so Rhino reports its own messages for the
             // deletion; the return value is true only if the object was found and deleted.
             bool deleted = RhinoDoc.ActiveDoc.Objects.Delete(objId, false);
-            DA.SetData(0, deleted);
+            DA.SetData(1, deleted);
         }
 
         protected override System.Drawing.Bitmap Icon => null;

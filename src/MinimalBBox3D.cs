@@ -83,6 +83,7 @@ namespace BlocknRoll
             Point3d[] boundingboxCorner = bestBoundingBox.GetCorners();
 
             // Output the results to Grasshopper
+            DA.SetData(0, bestBoundingBox.ToBrep());
             DA.SetDataList(1, boundingboxCorner);
         }
 
