@@ -63,8 +63,8 @@ namespace BlocknRoll
 
                 foreach (Curve curve in inputCurves)
                 {
-                    // The box is in world space around the rotated plane's extents, so results
-                    // compare across rotations.
+                    // The box is in the rotated plane's coordinates; its area still compares
+                    // across rotations.
                     BoundingBox curveBBox = curve.GetBoundingBox(rotatedPlane);
                     bbox.Union(curveBBox);
                 }
@@ -77,7 +77,9 @@ namespace BlocknRoll
             double minArea = areas.Min();
             // Ties resolve to the lowest rotation angle.
             int bestAngleIndex = Array.IndexOf(areas, minArea);
-            BoundingBox bestBoundingBox = boundingBoxes[bestAngleIndex];
+            Plane bestPlane = new Plane(inputPlane);
+            bestPlane.Rotate(bestAngleIndex * Math.PI / 180.0, inputPlane.ZAxis);
+            Box bestBoundingBox = new Box(bestPlane, boundingBoxes[bestAngleIndex]);
 
             // Extract corner points from the best bounding box
             Point3d[] boundingboxCorner = bestBoundingBox.GetCorners();

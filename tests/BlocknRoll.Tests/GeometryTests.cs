@@ -64,16 +64,17 @@ namespace BlocknRoll.Tests
         }
 
         [Fact]
-        public void MinimalBBox3DGivesTheLeastAreaBoxAsCornersAndBrep()
+        public void MinimalBBox3DGivesTheTurnedBoxOwnCornersAndABrepOnThem()
         {
-            var curves = new object[] { Closed(Rect(Plane.WorldXY, 4, 2, 30)), Closed(Rect(Plane.WorldXY, 4, 2, 30, 1)) };
-            var c = Run(new MinimalBBox3D(), curves, Plane.WorldXY);
-            var corners = new BoundingBox(Out(c, 1).Cast<Point3d>());
-            Assert.Equal(8, Out(c, 1).Count);
-            Vector3d size = corners.Max - corners.Min;
-            Assert.Equal(new[] { 4.0, 2.0, 1.0 }, new[] { size.X, size.Y, size.Z }.Select(d => Math.Round(d, 6)));
-            BoundingBox box = ((Brep)Out1(c, 0)).GetBoundingBox(Plane.WorldXY);
-            Assert.True(box.Min.DistanceTo(corners.Min) < 1e-9 && box.Max.DistanceTo(corners.Max) < 1e-9, $"{box.Min} {box.Max}");
+            var aside = new Plane(new Point3d(10, 0, 0), Vector3d.XAxis, Vector3d.YAxis);
+            List<Point3d> bottom = Rect(aside, 4, 2, 30), top = Rect(aside, 4, 2, 30, 1), box = bottom.Concat(top).ToList();
+            var c = Run(new MinimalBBox3D(), new object[] { Closed(bottom), Closed(top) }, Plane.WorldXY);
+            List<Point3d> corners = Out(c, 1).Cast<Point3d>().ToList();
+            Assert.Equal(8, corners.Count);
+            Assert.All(box, p => Assert.True(corners.Min(q => q.DistanceTo(p)) < 1e-9, $"{p} is no corner"));
+            var edges = ((Brep)Out1(c, 0)).Edges;
+            Assert.Equal(12, edges.Count);
+            Assert.All(edges.SelectMany(e => new[] { e.PointAtStart, e.PointAtEnd }), p => Assert.True(box.Min(q => q.DistanceTo(p)) < 1e-9, $"{p} is off the box"));
         }
 
         [Fact]

@@ -273,6 +273,8 @@ namespace Rhino.Geometry
             Plane frame = plane;
             return extent.GetCorners().Select(c => frame.PointAt(c.X, c.Y, c.Z)).ToArray();
         }
+
+        public Brep ToBrep() => Brep.CreateFromBoxCorners(GetCorners());
     }
 
     public struct Line
