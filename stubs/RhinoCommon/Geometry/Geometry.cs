@@ -296,15 +296,7 @@ namespace Rhino.Geometry
             return copy;
         }
 
-        /// <summary>The six faces of a box, each wound outwards.</summary>
-        public static Brep CreateFromBox(BoundingBox box) => CreateFromBoxCorners(box.GetCorners());
-
-        /// <summary>The six faces through eight corners in BoundingBox.GetCorners order.</summary>
-        internal static Brep CreateFromBoxCorners(Point3d[] c)
-        {
-            int[][] faces = { new[] { 0, 3, 2, 1 }, new[] { 4, 5, 6, 7 }, new[] { 0, 1, 5, 4 }, new[] { 1, 2, 6, 5 }, new[] { 2, 3, 7, 6 }, new[] { 3, 0, 4, 7 } };
-            return new Brep(faces.Select(f => f.Select(i => c[i])));
-        }
+        public static Brep CreateFromBox(BoundingBox box) => box.ToBrep();
     }
 
     /// <summary>A planar profile moved along its plane's normal: the bottom and top profiles, and whether it is capped.</summary>

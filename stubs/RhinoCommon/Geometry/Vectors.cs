@@ -256,7 +256,7 @@ namespace Rhino.Geometry
             new Point3d(Max.X, Max.Y, Max.Z), new Point3d(Min.X, Max.Y, Max.Z),
         };
 
-        public Brep ToBrep() => Brep.CreateFromBox(this);
+        public Brep ToBrep() => new Box(Plane.WorldXY, this).ToBrep();
     }
 
     /// <summary>A box given by a plane and an extent in that plane's coordinates.</summary>
@@ -274,7 +274,13 @@ namespace Rhino.Geometry
             return extent.GetCorners().Select(c => frame.PointAt(c.X, c.Y, c.Z)).ToArray();
         }
 
-        public Brep ToBrep() => Brep.CreateFromBoxCorners(GetCorners());
+        /// <summary>The six faces of the box, each wound outwards.</summary>
+        public Brep ToBrep()
+        {
+            Point3d[] c = GetCorners();
+            int[][] faces = { new[] { 0, 3, 2, 1 }, new[] { 4, 5, 6, 7 }, new[] { 0, 1, 5, 4 }, new[] { 1, 2, 6, 5 }, new[] { 2, 3, 7, 6 }, new[] { 3, 0, 4, 7 } };
+            return new Brep(faces.Select(f => f.Select(i => c[i])));
+        }
     }
 
     public struct Line
