@@ -311,8 +311,10 @@ namespace BlocknRoll
             }
 
             // Each option click returns GetResult.Option and the loop asks again; any other
-            // result, such as Enter or Escape, ends the loop and keeps the last picks.
-            while (go.Get() == Rhino.Input.GetResult.Option)
+            // result, such as Enter or Escape, ends the loop and keeps the last picks. Escape
+            // (GetResult.Cancel) also sets Cancelled.
+            Rhino.Input.GetResult result;
+            while ((result = go.Get()) == Rhino.Input.GetResult.Option)
             {
                 var selectedOption = go.Option();
                 if (selectedOption != null)
@@ -327,6 +329,7 @@ namespace BlocknRoll
                         optionIndex3 = selectedOption.CurrentListOptionIndex;
                 }
             }
+            cancelled = result == Rhino.Input.GetResult.Cancel;
 
             DA.SetData(0, optionIndex1);
             DA.SetData(1, optionIndex2);

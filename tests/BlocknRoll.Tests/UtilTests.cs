@@ -251,6 +251,13 @@ namespace BlocknRoll.Tests
         }
 
         [Fact]
+        public void CustomOptionOnEscapeIsCancelledWithThePickMadeBefore()
+        {
+            var c = Typed("Size=Huge\nEscape\n", new CustomOption(), new object[] { "Red", "Green", "Blue" }, "Colour", new object[] { "Small", "Medium", "Large", "Huge" }, "Size", new object[] { "Steel", "Wood" }, "Material", true);
+            Assert.Equal(new object[] { 0, 3, 0, true }, Enumerable.Range(0, 4).Select(i => Out1(c, i)));
+        }
+
+        [Fact]
         public void CustomOptionsSwitchedOffOnlyGiveCancelled()
         {
             var three = Add(new CustomOption(), new object[] { "x" }, "A", null, null, null, null, false);
