@@ -295,19 +295,22 @@ namespace BlocknRoll
             go.SetCommandPrompt("Please select options");
 
             // An empty list adds no option, because a list option needs at least one entry.
+            // AddOptionList gives each option's index; a list left out keeps 0, which no option
+            // has.
+            int option1 = 0, option2 = 0, option3 = 0;
             if (list1.Count > 0)
             {
-                go.AddOptionList(name1, list1.ToArray(), 0);
+                option1 = go.AddOptionList(name1, list1.ToArray(), 0);
             }
 
             if (list2.Count > 0)
             {
-                go.AddOptionList(name2, list2.ToArray(), 0);
+                option2 = go.AddOptionList(name2, list2.ToArray(), 0);
             }
 
             if (list3.Count > 0)
             {
-                go.AddOptionList(name3, list3.ToArray(), 0);
+                option3 = go.AddOptionList(name3, list3.ToArray(), 0);
             }
 
             // Each option click returns GetResult.Option and the loop asks again; any other
@@ -319,13 +322,12 @@ namespace BlocknRoll
                 var selectedOption = go.Option();
                 if (selectedOption != null)
                 {
-                    // Option indexes follow the order in which AddOptionList was called, starting
-                    // at 1.
-                    if (selectedOption.Index == 1)
+                    // Each pick goes to the output of the list whose option it is.
+                    if (selectedOption.Index == option1)
                         optionIndex1 = selectedOption.CurrentListOptionIndex;
-                    if (selectedOption.Index == 2)
+                    if (selectedOption.Index == option2)
                         optionIndex2 = selectedOption.CurrentListOptionIndex;
-                    if (selectedOption.Index == 3)
+                    if (selectedOption.Index == option3)
                         optionIndex3 = selectedOption.CurrentListOptionIndex;
                 }
             }
@@ -545,8 +547,8 @@ namespace BlocknRoll
             foreach (var layer in layers)
             {
                 // The match is on the full nested path, not the short name, so a bare child name
-                // only matches a layer that sits at the root.
-                if (layer.FullPath.Equals(fullPath, StringComparison.OrdinalIgnoreCase))
+                // only matches a layer that sits at the root; a deleted layer never matches.
+                if (!layer.IsDeleted && layer.FullPath.Equals(fullPath, StringComparison.OrdinalIgnoreCase))
                 {
                     return layer;
                 }

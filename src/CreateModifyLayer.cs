@@ -49,9 +49,9 @@ namespace BlocknRoll
             var doc = RhinoDoc.ActiveDoc;
             var layerTable = doc.Layers;
 
-            // Split always returns at least one element, so a path like "A//B" yields an
-            // empty-named part, and a leading slash yields an empty first part.
-            string[] parts = fullPath.Split('/');
+            // Empty parts are dropped, so "/A//B/" is the path A/B and a path of slashes alone
+            // has no part.
+            string[] parts = fullPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid path structure.");
@@ -70,8 +70,8 @@ namespace BlocknRoll
                 foreach (var l in layerTable)
                 {
                     // A layer matches only when both name and parent match, so "A/B" and "C/B"
-                    // stay separate layers.
-                    if (l.Name == part && l.ParentLayerId == parentId)
+                    // stay separate layers; a deleted layer never matches.
+                    if (!l.IsDeleted && l.Name == part && l.ParentLayerId == parentId)
                     {
                         existingIndex = l.Index;
                         parentId = l.Id;

@@ -167,8 +167,8 @@ namespace BlocknRoll
                 Surface CreatedBBsrf = null;
                 List<Point3d> cornerPoint = new List<Point3d>();
 
-                // Only the first 400 of the 401 fine samples are compared.
-                for (int i = 0; i < FineOfAngleIntervals; i++)
+                // All 401 fine samples are compared.
+                for (int i = 0; i <= FineOfAngleIntervals; i++)
                 {
                     if (areas[j, i] < GlobalBestAngle)
                     {

@@ -88,7 +88,8 @@ namespace BlocknRoll
             }
 
             // Suppression de l'objet
-            bool success = doc.Objects.Delete(objectId, purge);
+            // Delete keeps the object for undo; Purge removes it for good.
+            bool success = purge ? doc.Objects.Purge(rhinoObject) : doc.Objects.Delete(objectId, false);
 
             // Définir les sorties
             DA.SetData(0, virtualObject);  // Définition virtuelle ou géométrie

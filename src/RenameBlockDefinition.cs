@@ -76,8 +76,9 @@ namespace BlocknRoll
 
             // Vérifie si le nom existe déjà dans le document
             var existingDef = doc.InstanceDefinitions.Find(newName);
-            // Refusing a name that is already taken keeps definition names unique in the document.
-            if (existingDef != null)
+            // Refusing a name that another definition already takes keeps definition names unique
+            // in the document.
+            if (existingDef != null && existingDef.Index != instanceDef.Index)
             {
                 DA.SetData(0, $"A block with the name '{newName}' already exists.");
                 DA.SetData(1, false);

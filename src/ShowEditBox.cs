@@ -42,7 +42,7 @@ namespace BlocknRoll
             }
 
             // Starts with empty default text; the true argument allows multi-line entry.
-            Dialogs.ShowEditBox(msg, title, "", true, out writtenText);
+            Dialogs.ShowEditBox(title, msg, "", true, out writtenText);
 
             DA.SetData(0, writtenText);
         }

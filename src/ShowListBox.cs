@@ -57,7 +57,7 @@ namespace BlocknRoll
 			// there.
 			RhinoApp.InvokeOnUiThread((Action)(() =>
             {
-                selectedItems = Dialogs.ShowMultiListBox(Msg, Title, Liste);
+                selectedItems = Dialogs.ShowMultiListBox(Title, Msg, Liste);
             }));
 
             // A null result becomes an empty list, so the output is empty rather than null.

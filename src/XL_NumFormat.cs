@@ -69,10 +69,12 @@ namespace BlocknRoll
                         return;
                     }
 
-                    // Dimension is null on an empty sheet. Both counts are then 0, no cell is
-                    // touched, and the file is still saved with Done true.
-                    int rowCount = sheet.Dimension?.Rows ?? 0;
-                    int colCount = sheet.Dimension?.Columns ?? 0;
+                    // The loops run from A1 to the used range's last cell, so data that starts
+                    // below row 1 or right of column A is still reached. Dimension is null on an
+                    // empty sheet. Both counts are then 0, no cell is touched, and the file is
+                    // still saved with Done true.
+                    int rowCount = sheet.Dimension?.End.Row ?? 0;
+                    int colCount = sheet.Dimension?.End.Column ?? 0;
 
                     for (int row = 1; row <= rowCount; row++)
                     {

@@ -127,24 +127,26 @@ namespace BlocknRoll
             GetOption getOpt = new GetOption();
             getOpt.SetCommandPrompt("Please select options");
 
-            // Add each non-empty list as a separate option
+            // Add each non-empty list as a separate option; AddOptionList gives its index, and a
+            // list left out keeps 0, which no option has.
+            int option1 = 0, option2 = 0, option3 = 0, option4 = 0, option5 = 0, option6 = 0;
             if (stringList1.Count > 0)
-                getOpt.AddOptionList(name1, stringList1.ToArray(), 0);
+                option1 = getOpt.AddOptionList(name1, stringList1.ToArray(), 0);
 
             if (stringList2.Count > 0)
-                getOpt.AddOptionList(name2, stringList2.ToArray(), 0);
+                option2 = getOpt.AddOptionList(name2, stringList2.ToArray(), 0);
 
             if (stringList3.Count > 0)
-                getOpt.AddOptionList(name3, stringList3.ToArray(), 0);
+                option3 = getOpt.AddOptionList(name3, stringList3.ToArray(), 0);
 
             if (stringList4.Count > 0)
-                getOpt.AddOptionList(name4, stringList4.ToArray(), 0);
+                option4 = getOpt.AddOptionList(name4, stringList4.ToArray(), 0);
 
             if (stringList5.Count > 0)
-                getOpt.AddOptionList(name5, stringList5.ToArray(), 0);
+                option5 = getOpt.AddOptionList(name5, stringList5.ToArray(), 0);
 
             if (stringList6.Count > 0)
-                getOpt.AddOptionList(name6, stringList6.ToArray(), 0);
+                option6 = getOpt.AddOptionList(name6, stringList6.ToArray(), 0);
 
             // Each option click returns Option and the prompt is shown again, so several lists can
             // be changed in one session. Any other result ends the loop.
@@ -161,17 +163,17 @@ namespace BlocknRoll
                 CommandLineOption clo = getOpt.Option();
                 if (clo != null)
                 {
-                    if (clo.Index == 1)
+                    if (clo.Index == option1)
                         choseNumber0Index = clo.CurrentListOptionIndex;
-                    if (clo.Index == 2)
+                    if (clo.Index == option2)
                         choseNumber1Index = clo.CurrentListOptionIndex;
-                    if (clo.Index == 3)
+                    if (clo.Index == option3)
                         choseNumber2Index = clo.CurrentListOptionIndex;
-                    if (clo.Index == 4)
+                    if (clo.Index == option4)
                         choseNumber3Index = clo.CurrentListOptionIndex;
-                    if (clo.Index == 5)
+                    if (clo.Index == option5)
                         choseNumber4Index = clo.CurrentListOptionIndex;
-                    if (clo.Index == 6)
+                    if (clo.Index == option6)
                         choseNumber5Index = clo.CurrentListOptionIndex;
                 }
             }

@@ -118,7 +118,7 @@ namespace Rhino.UI
     public static class Dialogs
     {
         /// <summary>Shows the title, message and default text; the next line is the text (false at the end of input).</summary>
-        public static bool ShowEditBox(string message, string title, string defaultText, bool multiline, out string text)
+        public static bool ShowEditBox(string title, string message, string defaultText, bool multiline, out string text)
         {
             Console.Out.WriteLine($"{title}: {message} [{defaultText}]");
             text = Console.In.ReadLine();
@@ -129,7 +129,7 @@ namespace Rhino.UI
         /// Shows the items numbered from 1; the next line's numbers pick them, in list order. An empty
         /// line picks none; the end of input gives null.
         /// </summary>
-        public static string[] ShowMultiListBox(string message, string title, IList<string> items)
+        public static string[] ShowMultiListBox(string title, string message, IList<string> items)
         {
             Console.Out.WriteLine($"{title}: {message}");
             for (int i = 0; i < items.Count; i++)

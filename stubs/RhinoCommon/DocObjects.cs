@@ -232,6 +232,7 @@ namespace Rhino.DocObjects.Tables
     {
         private readonly RhinoDoc doc;
         private readonly List<RhinoObject> objects = new List<RhinoObject>();
+        private readonly List<RhinoObject> deleted = new List<RhinoObject>();
 
         internal ObjectTable(RhinoDoc document) { doc = document; }
 
@@ -255,7 +256,26 @@ namespace Rhino.DocObjects.Tables
 
         public RhinoObject FindId(Guid id) => Find(id);
 
-        public bool Delete(Guid objectId, bool quiet) => objects.RemoveAll(o => o.Id == objectId) > 0;
+        /// <summary>Removes the object from the document; it can be undeleted until it is purged.</summary>
+        public bool Delete(Guid objectId, bool quiet)
+        {
+            deleted.AddRange(objects.Where(o => o.Id == objectId));
+            return objects.RemoveAll(o => o.Id == objectId) > 0;
+        }
+
+        /// <summary>Removes the object for good, whether deleted or not: it can't be undeleted.</summary>
+        public bool Purge(RhinoObject rhinoObject) =>
+            objects.RemoveAll(o => o.Id == rhinoObject.Id) + deleted.RemoveAll(o => o.Id == rhinoObject.Id) > 0;
+
+        /// <summary>Puts a deleted, unpurged object back in the document.</summary>
+        public bool Undelete(RhinoObject rhinoObject)
+        {
+            RhinoObject obj = deleted.FirstOrDefault(o => o.Id == rhinoObject.Id);
+            if (obj == null) return false;
+            deleted.Remove(obj);
+            objects.Add(obj);
+            return true;
+        }
 
         /// <summary>The document's own objects (block members are not listed); all of them are normal objects.</summary>
         public IEnumerable<RhinoObject> GetObjectList(ObjectEnumeratorSettings settings) =>
@@ -295,16 +315,24 @@ namespace Rhino.DocObjects.Tables
 
         public int Count => layers.Count;
 
-        /// <summary>Adds a copy of the layer; -1 for an empty name or a sibling of the same name.</summary>
+        /// <summary>Adds a copy of the layer; -1 for an empty name or an undeleted sibling of the same name.</summary>
         public int Add(Layer layer)
         {
-            if (string.IsNullOrEmpty(layer.Name) || layers.Any(l => l.Name == layer.Name && l.ParentLayerId == layer.ParentLayerId)) return -1;
+            if (string.IsNullOrEmpty(layer.Name) || layers.Any(l => !l.IsDeleted && l.Name == layer.Name && l.ParentLayerId == layer.ParentLayerId)) return -1;
             Layer added = layer.Copy();
             added.Index = layers.Count;
             added.Id = Guid.NewGuid();
             added.table = this;
             layers.Add(added);
             return added.Index;
+        }
+
+        /// <summary>Marks the layer deleted; it stays in the table, as enumerating shows.</summary>
+        public bool Delete(int layerIndex, bool quiet)
+        {
+            if (layerIndex < 0 || layerIndex >= layers.Count) return false;
+            layers[layerIndex].IsDeleted = true;
+            return true;
         }
 
         public int FindByFullPath(string layerPath, int notFoundReturnValue) =>

@@ -263,6 +263,16 @@ namespace BlocknRoll.Tests
         }
 
         [Fact]
+        public void CreateModifyLayerSkipsEmptyPathPartsAndMakesANewLayerForADeletedOne()
+        {
+            AddLayersAB();
+            Doc.Layers.Delete(2, true);
+            var c = Run(new CreateModifyLayer(), "/A//B/", Color.Red, null, true);
+            Assert.Equal(L(true, "A::B"), Out(c, 0).Concat(Out(c, 1)));
+            Assert.Equal((4, false, Color.Red), (Doc.Layers.Count, Doc.Layers[3].IsDeleted, Doc.Layers[3].Color));
+        }
+
+        [Fact]
         public void CreateModifyMaterialCreatesTheMaterial()
         {
             var c = Run(new CreateModifyMaterial(), true, "Steel", Color.Red, 0.25, 0.75, 0.5);
@@ -298,9 +308,12 @@ namespace BlocknRoll.Tests
         public void FindLayerByPathGivesTheLayerOrItsMessage()
         {
             AddLayersAB();
+            Doc.Layers.Delete(AddLayer("C"), true);
             var found = Add(new FindLayerByPath(), "A::B");
+            var deleted = Add(new FindLayerByPath(), "C");
             var missing = Run(new FindLayerByPath(), "A::X");
             Assert.Same(Doc.Layers[2], Out1(found, 0));
+            Assert.Equal("No layer found with the path: C", Out1(deleted, 0));
             Assert.Equal("No layer found with the path: A::X", Out1(missing, 0));
         }
 

@@ -263,7 +263,7 @@ namespace BlocknRoll.Tests
             Gh.NewSolution(false);
             Assert.Empty(Out(off, 0));
             Assert.Equal("A block with the name 'a' already exists.", Out1(used, 0));
-            Assert.Equal("A block with the name 'B' already exists.", Out1(same, 0));
+            Assert.Equal("The new name is identical to the old one.", Out1(same, 0));
             Assert.All(new[] { off, used, same }, c => Assert.Equal(false, Out1(c, 1)));
             Assert.Equal("B", b.Name);
         }
@@ -311,12 +311,14 @@ namespace BlocknRoll.Tests
         public void PurgeObjectDeletesAndOutputsCopy()
         {
             Guid id = Doc.Objects.Add(Line(2), null);
+            RhinoObject o = Doc.Objects.Find(id);
             var c = Add(new PurgeObject(), id);
             var unknown = Add(new PurgeObject(), Guid.NewGuid());
             Gh.NewSolution(false);
             Near(Start(Out1(c, 0)), 2, 0, 0);
             Assert.Equal(true, Out1(c, 1));
             Assert.Null(Doc.Objects.Find(id));
+            Assert.True(Doc.Objects.Undelete(o));
             Error(unknown, "Object not found.");
             Assert.Equal(false, Out1(unknown, 1));
         }
@@ -326,7 +328,8 @@ namespace BlocknRoll.Tests
         {
             var def = Def("B", Line(0));
             var c = Add(new PurgeObject(), Inst(def, Move(4)));
-            var purge = Add(new PurgeObject(), Doc.Objects.Add(Line(0), null), true);
+            RhinoObject p = Doc.Objects.Find(Doc.Objects.Add(Line(0), null));
+            var purge = Add(new PurgeObject(), p.Id, true);
             Gh.NewSolution(false);
             var vi = (GH_Instance)Goo(c, 0);
             Assert.Same(def, vi.Value);
@@ -334,6 +337,7 @@ namespace BlocknRoll.Tests
             Assert.Null(Out1(purge, 0));
             Assert.Equal(true, Out1(purge, 1));
             Assert.Empty(Objects());
+            Assert.False(Doc.Objects.Undelete(p));
         }
 
         [Fact]

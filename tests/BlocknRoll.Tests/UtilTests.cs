@@ -23,16 +23,18 @@ namespace BlocknRoll.Tests
             Directory.Delete(dir, true);
         }
 
-        /// <summary>Solves with the replies typed on the command line.</summary>
-        private static void Typing(string replies, Action solve)
+        /// <summary>Solves with the replies typed on the command line; gives what was shown.</summary>
+        private static string Typing(string replies, Action solve)
         {
             TextReader stdin = Console.In;
             TextWriter stdout = Console.Out;
+            var shown = new StringWriter();
             Console.SetIn(new StringReader(replies));
-            Console.SetOut(new StringWriter());
+            Console.SetOut(shown);
             try
             {
                 solve();
+                return shown.ToString();
             }
             finally
             {
@@ -286,15 +288,25 @@ namespace BlocknRoll.Tests
         }
 
         [Fact]
-        public void ShowEditBoxGivesTheTypedText()
+        public void CustomOptionX5KeepsEachListsIndexWhenAnEarlierListIsEmpty()
         {
-            Assert.Equal("Hall B", Out1(Typed("Hall B\n", new ShowEditBox(), "Room", "Name it", true), 0));
+            var c = Typed("C=q\n\n", new ustomOptionX5(), new object[] { "a" }, "A", null, "B", new object[] { "p", "q" }, "C", null, null, null, null, null, null, true);
+            Assert.Equal(new object[] { 0, 0, 1, 0, 0, 0, false }, Enumerable.Range(0, 7).Select(i => Out1(c, i)));
         }
 
         [Fact]
-        public void ShowListBoxGivesTheTypedPicksAfterDroppingEmptyEntries()
+        public void ShowEditBoxShowsTitleAndMessageAndGivesTheTypedText()
         {
-            var c = Typed("2, 3\n", new ShowListBox(), "Pick", "Levels", new object[] { "L0", "", "L1", "L2" }, true);
+            var c = new ShowEditBox();
+            Assert.StartsWith("Room: Name it", Typing("Hall B\n", () => Run(c, "Room", "Name it", true)));
+            Assert.Equal("Hall B", Out1(c, 0));
+        }
+
+        [Fact]
+        public void ShowListBoxShowsTitleAndMessageAndGivesTheTypedPicksAfterDroppingEmptyEntries()
+        {
+            var c = new ShowListBox();
+            Assert.StartsWith("Pick: Levels", Typing("2, 3\n", () => Run(c, "Pick", "Levels", new object[] { "L0", "", "L1", "L2" }, true)));
             Assert.Equal(new object[] { "L1", "L2" }, Out(c, 0));
         }
 
@@ -338,18 +350,18 @@ namespace BlocknRoll.Tests
         [Fact]
         public void XlNumFormatTurnsNumericTextIntoGeneralNumbersAndLeavesOtherText()
         {
-            string path = Workbook("num.xlsx", "S", " 42 ", "abc");
+            string path = Workbook("num.xlsx", "S", null, "abc", " 42 ");
             using (var package = new ExcelPackage(new FileInfo(path)))
             {
-                package.Workbook.Worksheets["S"].Cells[1, 1].Style.Numberformat.Format = "@";
+                package.Workbook.Worksheets["S"].Cells[3, 1].Style.Numberformat.Format = "@";
                 package.Save();
             }
             Assert.Equal(true, Out1(Run(new XL_NumFormat(), true, path, "S"), 0));
             using (var package = new ExcelPackage(new FileInfo(path)))
             {
                 var ws = package.Workbook.Worksheets["S"];
-                Assert.Equal(42.0, ws.Cells[1, 1].Value);
-                Assert.Equal("General", ws.Cells[1, 1].Style.Numberformat.Format);
+                Assert.Equal(42.0, ws.Cells[3, 1].Value);
+                Assert.Equal("General", ws.Cells[3, 1].Style.Numberformat.Format);
                 Assert.Equal("abc", ws.Cells[2, 1].Value);
             }
         }
