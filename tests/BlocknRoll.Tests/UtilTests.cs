@@ -263,15 +263,15 @@ namespace BlocknRoll.Tests
         public void CustomOptionsSwitchedOffOnlyGiveCancelled()
         {
             var three = Add(new CustomOption(), new object[] { "x" }, "A", null, null, null, null, false);
-            var six = Add(new ustomOptionX5(), new object[] { "x" }, "A", null, null, null, null, null, null, null, null, null, null, false);
+            var six = Add(new CustomOptionX5(), new object[] { "x" }, "A", null, null, null, null, null, null, null, null, null, null, false);
             Gh.NewSolution(false);
             Assert.Equal(true, Out1(three, 3));
             Assert.Equal(true, Out1(six, 6));
             Assert.All(new[] { Out(three, 0), Out(three, 2), Out(six, 0), Out(six, 5) }, Assert.Empty);
         }
 
-        private ustomOptionX5 SixLists(string replies) =>
-            Typed(replies, new ustomOptionX5(), new object[] { "a", "b", "c" }, "A", new object[] { "x", "y" }, "B", new object[] { "p", "q" }, "C", null, null, null, null, null, null, true);
+        private CustomOptionX5 SixLists(string replies) =>
+            Typed(replies, new CustomOptionX5(), new object[] { "a", "b", "c" }, "A", new object[] { "x", "y" }, "B", new object[] { "p", "q" }, "C", null, null, null, null, null, null, true);
 
         [Fact]
         public void CustomOptionX5GivesTheTypedPicks()
@@ -290,7 +290,7 @@ namespace BlocknRoll.Tests
         [Fact]
         public void CustomOptionX5KeepsEachListsIndexWhenAnEarlierListIsEmpty()
         {
-            var c = Typed("C=q\n\n", new ustomOptionX5(), new object[] { "a" }, "A", null, "B", new object[] { "p", "q" }, "C", null, null, null, null, null, null, true);
+            var c = Typed("C=q\n\n", new CustomOptionX5(), new object[] { "a" }, "A", null, "B", new object[] { "p", "q" }, "C", null, null, null, null, null, null, true);
             Assert.Equal(new object[] { 0, 0, 1, 0, 0, 0, false }, Enumerable.Range(0, 7).Select(i => Out1(c, i)));
         }
 

@@ -16,9 +16,9 @@ namespace BlocknRoll
     /// Shows one command-line prompt carrying up to six option lists, and outputs the index picked
     /// in each list.
     /// </summary>
-    public class ustomOptionX5 : GH_Component
+    public class CustomOptionX5 : GH_Component
     {
-        public ustomOptionX5() : base("CustomOptionX5", "CustomOp", "Allows user to select options from lists", "BlocknRoll", "Util") { }
+        public CustomOptionX5() : base("CustomOptionX5", "CustomOp", "Allows user to select options from lists", "BlocknRoll", "Util") { }
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
