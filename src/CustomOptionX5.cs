@@ -115,12 +115,12 @@ namespace BlocknRoll
             }
 
             // Default indices
-            int choseNumber0Index = 0;
-            int choseNumber1Index = 0;
-            int choseNumber2Index = 0;
-            int choseNumber3Index = 0;
-            int choseNumber4Index = 0;
-            int choseNumber5Index = 0;
+            int chosenIndex1 = 0;
+            int chosenIndex2 = 0;
+            int chosenIndex3 = 0;
+            int chosenIndex4 = 0;
+            int chosenIndex5 = 0;
+            int chosenIndex6 = 0;
             bool cancelled = false;
 
             // GetOption loop
@@ -164,29 +164,29 @@ namespace BlocknRoll
                 if (clo != null)
                 {
                     if (clo.Index == option1)
-                        choseNumber0Index = clo.CurrentListOptionIndex;
+                        chosenIndex1 = clo.CurrentListOptionIndex;
                     if (clo.Index == option2)
-                        choseNumber1Index = clo.CurrentListOptionIndex;
+                        chosenIndex2 = clo.CurrentListOptionIndex;
                     if (clo.Index == option3)
-                        choseNumber2Index = clo.CurrentListOptionIndex;
+                        chosenIndex3 = clo.CurrentListOptionIndex;
                     if (clo.Index == option4)
-                        choseNumber3Index = clo.CurrentListOptionIndex;
+                        chosenIndex4 = clo.CurrentListOptionIndex;
                     if (clo.Index == option5)
-                        choseNumber4Index = clo.CurrentListOptionIndex;
+                        chosenIndex5 = clo.CurrentListOptionIndex;
                     if (clo.Index == option6)
-                        choseNumber5Index = clo.CurrentListOptionIndex;
+                        chosenIndex6 = clo.CurrentListOptionIndex;
                 }
             }
 
 
 
             // Set outputs
-            DA.SetData(0, choseNumber0Index);
-            DA.SetData(1, choseNumber1Index);
-            DA.SetData(2, choseNumber2Index);
-            DA.SetData(3, choseNumber3Index);
-            DA.SetData(4, choseNumber4Index);
-            DA.SetData(5, choseNumber5Index);
+            DA.SetData(0, chosenIndex1);
+            DA.SetData(1, chosenIndex2);
+            DA.SetData(2, chosenIndex3);
+            DA.SetData(3, chosenIndex4);
+            DA.SetData(4, chosenIndex5);
+            DA.SetData(5, chosenIndex6);
             DA.SetData(6, cancelled);
         }
 
