@@ -115,20 +115,19 @@ namespace BlocknRoll
             // Sequential loop to find the best area and angle
             for (int i = 0; i < listCount; i++)
             {
-                // Despite the name, this holds the smallest area seen, not an angle.
-                double BestAngle = double.MaxValue;
+                double bestArea = double.MaxValue;
                 int bestangle = 0;
 
                 for (int j = 0; j < NumOfAngleIntervals; j++)
                 {
-                    if (areas[i, j] < BestAngle)
+                    if (areas[i, j] < bestArea)
                     {
-                        BestAngle = areas[i, j];
+                        bestArea = areas[i, j];
                         bestangle = angles[i, j];
                     }
                 }
 
-                bestAreaList[i] = BestAngle;
+                bestAreaList[i] = bestArea;
                 bestangleList[i] = bestangle;
             }
 
@@ -141,10 +140,10 @@ namespace BlocknRoll
 
                 for (int j = 0; j <= FineOfAngleIntervals; j++)
                 {
-                    int spltAnglesTolerance = 2;
+                    int splitAnglesTolerance = 2;
                     // Window starts 2 degrees below the coarse best; e.g. best 10 scans 8.00 to
                     // 12.00 in 0.01 steps.
-                    double angle = (bestangleList[i] - spltAnglesTolerance) + j * AngleIncrement;
+                    double angle = (bestangleList[i] - splitAnglesTolerance) + j * AngleIncrement;
                     Plane currentPlane = new Plane(plane);
 
                     currentPlane.Rotate(angle * Math.PI / 180.0, plane.ZAxis);
@@ -161,8 +160,8 @@ namespace BlocknRoll
             // Sequential loop to find the best area and angle
             for (int j = 0; j < listCount; j++)
             {
-                double GlobalBestAngle = double.MaxValue;
-                Box globalbestangle = new Box();
+                double globalBestArea = double.MaxValue;
+                Box globalBestBox = new Box();
 
                 Surface CreatedBBsrf = null;
                 List<Point3d> cornerPoint = new List<Point3d>();
@@ -170,17 +169,16 @@ namespace BlocknRoll
                 // All 401 fine samples are compared.
                 for (int i = 0; i <= FineOfAngleIntervals; i++)
                 {
-                    if (areas[j, i] < GlobalBestAngle)
+                    if (areas[j, i] < globalBestArea)
                     {
-                        GlobalBestAngle = areas[j, i];
-                        globalbestangle = boxes[j, i];
+                        globalBestArea = areas[j, i];
+                        globalBestBox = boxes[j, i];
                     }
                 }
 
                 // Extract the corner points from the box
-                cornerPoint = new List<Point3d>();
                 // Box corners: the first four form one face, used as the rectangle's corners.
-                foreach (Point3d point in globalbestangle.GetCorners())
+                foreach (Point3d point in globalBestBox.GetCorners())
                 {
                     cornerPoint.Add(point);
                 }
