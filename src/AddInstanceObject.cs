@@ -89,9 +89,9 @@ namespace BlocknRoll
                 if (instanceObjId != Guid.Empty)
                 {
                     // A found object that is not an InstanceObject is skipped and not reported.
-                    var obj2 = doc.Objects.Find(instanceObjId) as InstanceObject;
-                    if (obj2 != null)
-                        createdInstances.Add(obj2);
+                    var instanceObject = doc.Objects.Find(instanceObjId) as InstanceObject;
+                    if (instanceObject != null)
+                        createdInstances.Add(instanceObject);
                 }
                 else
                 {

@@ -56,13 +56,13 @@ namespace BlocknRoll
                 return;
             }
             IGH_Goo gooObj = obj as IGH_Goo;
-            RhinoObject ghObj = null;
+            RhinoObject rhinoObject = null;
             if (gooObj != null)
             {
-                ghObj = gooObj.ScriptVariable() as RhinoObject;
+                rhinoObject = gooObj.ScriptVariable() as RhinoObject;
             }
 
-            if (ghObj == null)
+            if (rhinoObject == null)
             {
                 DA.SetData(0, false);
                 return;
@@ -73,20 +73,20 @@ namespace BlocknRoll
             if (deleteOriginals)
             {
                 // Supprimer tous les UserTexts existants
-                foreach (string key in ghObj.Attributes.GetUserStrings().AllKeys)
+                foreach (string key in rhinoObject.Attributes.GetUserStrings().AllKeys)
                 {
-                    ghObj.Attributes.DeleteUserString(key);
+                    rhinoObject.Attributes.DeleteUserString(key);
                 }
             }
 
             // Ajouter ou mettre à jour les UserTexts
             for (int i = 0; i < keys.Count; i++)
             {
-                ghObj.Attributes.SetUserString(keys[i], values[i]);
+                rhinoObject.Attributes.SetUserString(keys[i], values[i]);
             }
 
             // Commit writes the changed attributes back to the document object.
-            ghObj.CommitChanges(); 
+            rhinoObject.CommitChanges(); 
             DA.SetData(0, true);
         }
 

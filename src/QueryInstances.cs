@@ -44,7 +44,7 @@ namespace BlocknRoll
 
             // Lights and grips are left out; normal, locked and hidden objects are all enumerated
             // so no instance is missed because of its state.
-            var get_Rule = new ObjectEnumeratorSettings()
+            var enumeratorSettings = new ObjectEnumeratorSettings()
             {
                 IncludeLights = false,
                 IncludeGrips = false,
@@ -56,7 +56,7 @@ namespace BlocknRoll
             var instanceObjects = new List<InstanceObject>();
             var blockNames = new List<string>();
 
-            foreach (var rhObj in doc.Objects.GetObjectList(get_Rule))
+            foreach (var rhObj in doc.Objects.GetObjectList(enumeratorSettings))
             {
                 if (rhObj.ObjectType == ObjectType.InstanceReference)
                 {

@@ -33,12 +33,12 @@ namespace BlocknRoll
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             List<IGH_Goo> gooObjList = new List<IGH_Goo>();
-            object blckDef = null;
+            object blockDefInput = null;
             bool trigger = false;
 
             // A missing input or a false trigger reports false and leaves the definition output
             // empty.
-            if (!DA.GetData(0, ref blckDef) || !DA.GetDataList(1, gooObjList) || !DA.GetData(2, ref trigger))
+            if (!DA.GetData(0, ref blockDefInput) || !DA.GetDataList(1, gooObjList) || !DA.GetData(2, ref trigger))
             {
                 DA.SetData(0, false);
                 return;
@@ -52,7 +52,7 @@ namespace BlocknRoll
 
             // ScriptVariable unwraps the goo to its underlying value. Input that is not goo, or
             // that does not hold an InstanceDefinition, gives null here.
-            var blockDef = (blckDef as IGH_Goo)?.ScriptVariable() as InstanceDefinition;
+            var blockDef = (blockDefInput as IGH_Goo)?.ScriptVariable() as InstanceDefinition;
             if (blockDef == null)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input is not a valid InstanceDefinition.");
