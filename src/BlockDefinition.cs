@@ -69,7 +69,7 @@ namespace BlocknRoll
             DA.SetDataList(0, objectList);
             DA.SetData(1, instanceDefinition.Name);
             DA.SetData(2, instanceDefinition.Id);
-            DA.SetDataList(3, objectIds.ToList().Select(guid => guid.ToString()));
+            DA.SetDataList(3, objectIds.Select(guid => guid.ToString()));
         }
 
         protected override System.Drawing.Bitmap Icon => BlocknRoll.Properties.Resource1.BlockDefinition.ToBitmap();

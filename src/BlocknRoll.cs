@@ -675,7 +675,7 @@ namespace BlocknRoll
                 {
                     outputKeys.Add(key);
                     string userText = doc.Strings.GetValue(key);
-                    outputValues.Add(userText ?? null);
+                    outputValues.Add(userText);
                 }
             }
 

@@ -75,7 +75,7 @@ namespace BlocknRoll
 
             // The faces are changed on a duplicate so the input Brep, which may be shared by other
             // components, stays as it was.
-            Brep modifiedBrep = (Brep)breps.DuplicateBrep();
+            Brep modifiedBrep = breps.DuplicateBrep();
 
             foreach (BrepFace face in modifiedBrep.Faces)
             {

@@ -5,14 +5,13 @@ using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System.Drawing;
 using System.Text.RegularExpressions;
-using grasshopper = Grasshopper;
 
 namespace BlocknRoll
 {
     /// <summary>
     /// Outputs true when the text matches at least one pattern. Matching is case-sensitive.
     /// </summary>
-    public class TextMatchOr : grasshopper.Kernel.GH_Component
+    public class TextMatchOr : GH_Component
     {
         public TextMatchOr()
             : base("TextMatchOr", "OrMatchTxt", "Checks if a text matches any pattern in the list with optional wildcard '*'.", "BlocknRoll", "Util")
