@@ -41,31 +41,31 @@ namespace BlocknRoll
                 return;
             }
 
-            Brep breps = null;
+            Brep sourceBrep = null;
 
 
             // Goo is tried as a Brep first, then as an Extrusion converted to a Brep.
             if (inputGeometry is IGH_GeometricGoo goo)
             {
-                if (!goo.CastTo(out breps))
+                if (!goo.CastTo(out sourceBrep))
                 {
                     if (goo.CastTo(out Extrusion extrusion))
                     {
-                        breps = extrusion.ToBrep(true);
+                        sourceBrep = extrusion.ToBrep(true);
                     }
                 }
             }
             else if (inputGeometry is Brep brep)
             {
-                breps = brep;
+                sourceBrep = brep;
             }
             else if (inputGeometry is Extrusion extrusion)
             {
-                breps = extrusion.ToBrep(true);
+                sourceBrep = extrusion.ToBrep(true);
             }
 
             // Input that cannot become a Brep is passed through unchanged.
-            if (breps == null)
+            if (sourceBrep == null)
             {
                 DA.SetData(0, inputGeometry);
                 return;
@@ -75,7 +75,7 @@ namespace BlocknRoll
 
             // The faces are changed on a duplicate so the input Brep, which may be shared by other
             // components, stays as it was.
-            Brep modifiedBrep = breps.DuplicateBrep();
+            Brep modifiedBrep = sourceBrep.DuplicateBrep();
 
             foreach (BrepFace face in modifiedBrep.Faces)
             {
